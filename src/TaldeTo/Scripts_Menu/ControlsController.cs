@@ -1,0 +1,25 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public class ControlsController : MonoBehaviour {
+
+	// Use this for initialization
+	void Start () 
+	{
+		
+	}
+	
+	// Update is called once per frame
+	void Update () 
+	{
+		if (Input.GetKeyUp(KeyCode.Escape))
+		{
+			UnityManager.GetActiveUnityManager.LoadSceneMute("MenuPrincipal");
+		}
+	}
+
+	public void pulsoBack()
+	{
+        UnityManager.GetActiveUnityManager.LoadSceneMute("MenuPrincipal");
+    }
+}
