@@ -110,7 +110,7 @@ public static class Program
     private static void VerArena(string paso, GameController g)
     {
         string ventanas = string.Join("+", new[] { g.ventanaSuccess, g.ventanaGameOver, g.ventanaPaused, g.ventanaLoading }.Where(v => v.active).Select(v => v.name));
-        GameObject[] rotas = new[] { g.GT40PartesRotas, g.SIERRAPartesRotas, g.GTOPartesRotas, g.MUSCLECARPartesRotas }[GlovalVars.COCHE];
+        GameObject[] rotas = Scenes.Rotas(g, GlovalVars.COCHE);
         Console.WriteLine(paso + ": time " + g.TxtTiempo.text + ", damage bar " + (g.DamageBar.fillAmount * 100).ToString("0.#") + "%, broken parts "
             + rotas.Count(p => p.active) + " of " + rotas.Length + ", enemies left " + GlovalVars.ENEMY_COUNTER + ", windows " + (ventanas == "" ? "none" : ventanas));
     }
@@ -118,7 +118,7 @@ public static class Program
     //Materiales de la primera parte del coche elegido
     private static string Pintura(GameController g)
     {
-        GameObject parte = new[] { g.GT40Partes, g.SIERRAPartes, g.GTOPartes, g.MUSCLECARPartes }[GlovalVars.COCHE][0];
+        GameObject parte = Scenes.Partes(g, GlovalVars.COCHE)[0];
         return string.Join("+", parte.transform.GetChild(0).GetComponent<Renderer>().materials.Select(m => m.name));
     }
 }

@@ -88,6 +88,17 @@ public static class Scenes
         return g;
     }
 
+    //Partes y partes rotas del coche con ese número
+    public static GameObject[] Partes(GameController g, int coche)
+    {
+        return new[] { g.GT40Partes, g.SIERRAPartes, g.GTOPartes, g.MUSCLECARPartes }[coche];
+    }
+
+    public static GameObject[] Rotas(GameController g, int coche)
+    {
+        return new[] { g.GT40PartesRotas, g.SIERRAPartesRotas, g.GTOPartesRotas, g.MUSCLECARPartesRotas }[coche];
+    }
+
     private static T Nuevo<T>(string nombre) where T : Component, new()
     {
         return new GameObject(nombre).AddComponent<T>();

@@ -276,8 +276,8 @@ public class JobsTests
         {
             GlovalVars.COCHE = coche;
             GameController g = Empezar();
-            GameObject[] partes = new[] { g.GT40Partes, g.SIERRAPartes, g.GTOPartes, g.MUSCLECARPartes }[coche];
-            GameObject[] rotas = new[] { g.GT40PartesRotas, g.SIERRAPartesRotas, g.GTOPartesRotas, g.MUSCLECARPartesRotas }[coche];
+            GameObject[] partes = Scenes.Partes(g, coche);
+            GameObject[] rotas = Scenes.Rotas(g, coche);
             for (int nivel = 0; nivel < danos.Length; nivel++)
             {
                 GlovalVars.DAMAGE = danos[nivel];
