@@ -79,12 +79,10 @@ public class CarSelectionController : MonoBehaviour, AdMobVideoRewardScript.IAdM
     private void LoadCar()
 	{
 		this.TxtMonedas.text = PlayerPrefs.GetInt ("money", 0) + " $";
-		int car = this.position;
-		int color = this.color;
-		switch (car)
+		switch (this.position)
 		{
 			case 0:
-			this.ImgCoche.sprite = this.ModelosGT40 [color];
+			this.ImgCoche.sprite = this.ModelosGT40 [this.color];
 			this.ImgCocheLock.enabled = false;
 			this.ImgBtnOk.SetActive (true);
 
@@ -94,7 +92,7 @@ public class CarSelectionController : MonoBehaviour, AdMobVideoRewardScript.IAdM
 			this.ImgColor4.sprite = this.Colores [6];
 			break;
 		case 1:
-			this.ImgCoche.sprite = this.ModelosFordSierra [color];
+			this.ImgCoche.sprite = this.ModelosFordSierra [this.color];
 			this.ImgCocheLock.sprite = this.LockFordSierra;
 
 			this.ImgColor1.sprite = this.Colores [0];
@@ -114,7 +112,7 @@ public class CarSelectionController : MonoBehaviour, AdMobVideoRewardScript.IAdM
 
 			break;
 		case 2:
-			this.ImgCoche.sprite = this.ModelosGTO [color];
+			this.ImgCoche.sprite = this.ModelosGTO [this.color];
 			this.ImgCocheLock.sprite = this.LockGTO;
 
 			this.ImgColor1.sprite = this.Colores [0];
@@ -134,7 +132,7 @@ public class CarSelectionController : MonoBehaviour, AdMobVideoRewardScript.IAdM
 
 			break;
 		case 3:
-			this.ImgCoche.sprite = this.ModelosMuscleCar [color];
+			this.ImgCoche.sprite = this.ModelosMuscleCar [this.color];
 			this.ImgCocheLock.sprite = this.LockMuscleCar;
 
 			this.ImgColor1.sprite = this.Colores [0];
