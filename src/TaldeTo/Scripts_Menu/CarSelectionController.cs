@@ -230,8 +230,8 @@ public class CarSelectionController : MonoBehaviour, AdMobVideoRewardScript.IAdM
 			if (this.position > 3) {
 				this.position = 0;
 			}
-			int cocheBloqueado = PlayerPrefs.GetInt ("ModeloCoche" + this.position, 0);
-			if (cocheBloqueado == 1) {
+			int cocheDesbloqueado = PlayerPrefs.GetInt ("ModeloCoche" + this.position, 0);
+			if (cocheDesbloqueado == 1) {
 				this.ImgBtnOk.SetActive (true);
 			} else {
 				this.ImgBtnOk.SetActive (false);
@@ -251,8 +251,8 @@ public class CarSelectionController : MonoBehaviour, AdMobVideoRewardScript.IAdM
 				this.position = 3;
 			}
 
-			int cocheBloqueado = PlayerPrefs.GetInt ("ModeloCoche" + this.position, 0);
-			if (cocheBloqueado == 1) 
+			int cocheDesbloqueado = PlayerPrefs.GetInt ("ModeloCoche" + this.position, 0);
+			if (cocheDesbloqueado == 1) 
 			{
 				this.ImgBtnOk.SetActive (true);
 			} 
