@@ -18,8 +18,8 @@ public class PlayerCollisionController : MonoBehaviour {
 	// Salta con otros coches
 	void OnCollisionEnter(Collision collision)
 	{
-		string tag = collision.gameObject.name;
-		if (tag.Equals ("Fardo")) 
+		string name = collision.gameObject.name;
+		if (name.Equals ("Fardo")) 
 		{
 			print ("Player choca contra --> " + collision.gameObject.name);
 			GlovalVars.DAMAGE += 1;
@@ -28,7 +28,7 @@ public class PlayerCollisionController : MonoBehaviour {
 				Vibration.Vibrate (750);
 			}
 		} 
-		else if(tag.Equals("Rueda"))
+		else if(name.Equals("Rueda"))
 		{
 			print ("Player choca contra --> " + collision.gameObject.name);
 			GlovalVars.DAMAGE += 2.5F;
@@ -37,7 +37,7 @@ public class PlayerCollisionController : MonoBehaviour {
 				Vibration.Vibrate (750);
 			}
 		}
-		else if (tag.Equals("Pared"))
+		else if (name.Equals("Pared"))
 		{
 			print ("Player choca contra --> " + collision.gameObject.name);
 			GlovalVars.DAMAGE += 3;
@@ -46,7 +46,7 @@ public class PlayerCollisionController : MonoBehaviour {
 				Vibration.Vibrate (750);
 			}
 		}
-		else if (tag.Equals("IA_GT40"))
+		else if (name.Equals("IA_GT40"))
 		{
 			print ("Player choca contra --> " + collision.gameObject.name);
 			GlovalVars.DAMAGE += 5;
