@@ -889,14 +889,14 @@ public class GameController : MonoBehaviour
                         }
                         else
                         {
-                            string _temString = PlayerPrefs.GetString("BestTimeArena1", "--:--");
+                            string _mejorTiempo = PlayerPrefs.GetString("BestTimeArena1", "--:--");
 
-                            if (minutes < int.Parse(_temString.Substring(0, 2)))
+                            if (minutes < int.Parse(_mejorTiempo.Substring(0, 2)))
                             {
                                 PlayerPrefs.SetString("BestTimeArena1", TxtTiempo.text.Substring(0, 2) + ":" + TxtTiempo.text.Substring(3, 2));
                                 PlayerPrefs.Save();
                             }
-                            else if (minutes == int.Parse(_temString.Substring(0, 2)) && seconds < int.Parse(_temString.Substring(3, 2)))
+                            else if (minutes == int.Parse(_mejorTiempo.Substring(0, 2)) && seconds < int.Parse(_mejorTiempo.Substring(3, 2)))
                             {
                                 PlayerPrefs.SetString("BestTimeArena1", TxtTiempo.text.Substring(0, 2) + ":" + TxtTiempo.text.Substring(3, 2));
                                 PlayerPrefs.Save();
@@ -925,14 +925,14 @@ public class GameController : MonoBehaviour
                         }
                         else
                         {
-                            string _temString = PlayerPrefs.GetString("BestTimeArena2", "--:--");
+                            string _mejorTiempo = PlayerPrefs.GetString("BestTimeArena2", "--:--");
 
-                            if (minutes < int.Parse(_temString.Substring(0, 2)))
+                            if (minutes < int.Parse(_mejorTiempo.Substring(0, 2)))
                             {
                                 PlayerPrefs.SetString("BestTimeArena2", TxtTiempo.text.Substring(0, 2) + ":" + TxtTiempo.text.Substring(3, 2));
                                 PlayerPrefs.Save();
                             }
-                            else if (minutes == int.Parse(_temString.Substring(0, 2)) && seconds < int.Parse(_temString.Substring(3, 2)))
+                            else if (minutes == int.Parse(_mejorTiempo.Substring(0, 2)) && seconds < int.Parse(_mejorTiempo.Substring(3, 2)))
                             {
                                 PlayerPrefs.SetString("BestTimeArena2", TxtTiempo.text.Substring(0, 2) + ":" + TxtTiempo.text.Substring(3, 2));
                                 PlayerPrefs.Save();
@@ -961,14 +961,14 @@ public class GameController : MonoBehaviour
                         }
                         else
                         {
-                            string _temString = PlayerPrefs.GetString("BestTimeArena3", "--:--");
+                            string _mejorTiempo = PlayerPrefs.GetString("BestTimeArena3", "--:--");
 
-                            if (minutes < int.Parse(_temString.Substring(0, 2)))
+                            if (minutes < int.Parse(_mejorTiempo.Substring(0, 2)))
                             {
                                 PlayerPrefs.SetString("BestTimeArena3", TxtTiempo.text.Substring(0, 2) + ":" + TxtTiempo.text.Substring(3, 2));
                                 PlayerPrefs.Save();
                             }
-                            else if (minutes == int.Parse(_temString.Substring(0, 2)) && seconds < int.Parse(_temString.Substring(3, 2)))
+                            else if (minutes == int.Parse(_mejorTiempo.Substring(0, 2)) && seconds < int.Parse(_mejorTiempo.Substring(3, 2)))
                             {
                                 PlayerPrefs.SetString("BestTimeArena3", TxtTiempo.text.Substring(0, 2) + ":" + TxtTiempo.text.Substring(3, 2));
                                 PlayerPrefs.Save();
