@@ -7,9 +7,9 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 // Las escenas del ejemplo, con el motor de stubs/: Start y Update pasan con Engine.Frame, los botones se pulsan a mano
-public class JobsTests
+public class DerbyTests
 {
-    public JobsTests()
+    public DerbyTests()
     {
         PlayerPrefs.DeleteAll();
         GlovalVars.COCHE = GlovalVars.COLOR = GlovalVars.ENEMY_COUNTER = 0;
